@@ -207,6 +207,7 @@ public class GameManager : MonoBehaviour {
 			// Whole CurExpo is added to Gold here, while the game over screen shows it with an
 			// "x10" suffix.
 			Master.Gold += Master.CurExpo;
+			PlayerPrefs.SetInt ("GOLD", (int)Master.Gold);
 
 			Master.gGameStart = false;
 		}
