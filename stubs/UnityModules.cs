@@ -48,24 +48,22 @@ namespace UnityEngine
 		internal static void Step ()
 		{
 			List<GameObject> active = Engine.objects.Where (o => o.activeInHierarchy).ToList ();
-			foreach (Rigidbody2D body in active.SelectMany (o => o.GetComponents<Rigidbody2D> ()))
-				body.position += body.velocity * Time.deltaTime;
+			List<Rigidbody2D> bodies = active.SelectMany (o => o.GetComponents<Rigidbody2D> ()).ToList ();
+			bodies.ForEach (body => body.position += body.velocity * Time.deltaTime);
+			var moving = new HashSet<GameObject> (bodies.Select (body => body.gameObject));
 			List<BoxCollider2D> boxes = active.SelectMany (o => o.GetComponents<BoxCollider2D> ()).Where (b => b.enabled).ToList ();
 			var now = new HashSet<(BoxCollider2D, BoxCollider2D)> ();
 			for (int i = 0; i < boxes.Count; i++)
 				for (int j = i + 1; j < boxes.Count; j++) {
 					BoxCollider2D a = boxes[i], b = boxes[j];
 					Vector2 d = a.transform.position - b.transform.position, reach = (a.size + b.size) / 2;
-					if ((a.GetComponent<Rigidbody2D> () != null || b.GetComponent<Rigidbody2D> () != null) && !ignored.Contains ((a.gameObject.layer, b.gameObject.layer))
+					if ((moving.Contains (a.gameObject) || moving.Contains (b.gameObject)) && !ignored.Contains ((a.gameObject.layer, b.gameObject.layer))
 						&& Math.Abs (d.x) < reach.x && Math.Abs (d.y) < reach.y)
 						now.Add ((a, b));
 				}
-			foreach (var (a, b) in now.Except (touching)) {
+			foreach (var (a, b) in now.Except (touching).SelectMany (p => new[] { p, (p.Item2, p.Item1) }))
 				foreach (MonoBehaviour s in a.gameObject.GetComponents<MonoBehaviour> ())
 					Engine.Send (s, "OnTriggerEnter2D", b);
-				foreach (MonoBehaviour s in b.gameObject.GetComponents<MonoBehaviour> ())
-					Engine.Send (s, "OnTriggerEnter2D", a);
-			}
 			touching = now;
 		}
 	}
