@@ -26,6 +26,11 @@ public class EnemyPlaneAIv2 : PlaneController
     }
     public override void TakeDamage()
     {
+        // Only the first hit counts: the plane lives until frame end, and a second hit would score
+        // and free its slot again.
+        if (!enabled)
+            return;
+        enabled = false;
         Destroy(Instantiate(ExplosionAnim, transform.position, Quaternion.Euler(0, 0, Random.Range(0f, 360f))), 3);
         Destroy(Instantiate(ExplosionAnim, transform.position, Quaternion.Euler(0, 0, Random.Range(0f, 360f))), 3);
         Master.Score += 10;

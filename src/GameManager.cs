@@ -143,10 +143,10 @@ public class GameManager : MonoBehaviour {
 
 	public void HandleRewardBasedVideoClosed(object sender, System.EventArgs args)
 	{
-		// Rewarded is never reset here, so after one reward later skipped ads show no warning.
 		if (!Rewarded) {
 			ShowWarning ("Ad Skipped/Closed!");
 		}
+		Rewarded = false;
 		RequestRewardBasedVideo ();
 	}
 
