@@ -146,7 +146,6 @@ public class GameManager : MonoBehaviour {
 		if (!Rewarded) {
 			ShowWarning ("Ad Skipped/Closed!");
 		}
-		Rewarded = false;
 		RequestRewardBasedVideo ();
 	}
 
@@ -390,6 +389,7 @@ public class GameManager : MonoBehaviour {
 	public void ShowReward () {
 		// Google rewarded video takes priority; Unity Ads is used only when it has nothing loaded.
 		if (rewardBasedVideo.IsLoaded ()) {
+			Rewarded = false;
 			rewardBasedVideo.Show ();
 		} else if (Advertisement.IsReady ()) {
 			ShowRewardedVideo();
