@@ -108,7 +108,7 @@ public class Master : MonoBehaviour
 			Shader shader = Shader.Find("Hidden/Internal-Colored");
 			mat = new Material(shader);
 			mat.hideFlags = HideFlags.HideAndDontSave;
-			mat.SetInt("_Cull", 0);
+			mat.SetInt("_Cull", (int)UnityEngine.Rendering.CullMode.Off);
 			mat.SetInt("_ZWrite", 0);
 			mat.SetInt("_ZTest", (int)UnityEngine.Rendering.CompareFunction.Always);
 		}
@@ -137,7 +137,7 @@ public class Master : MonoBehaviour
             Vector3 normal = direction / 30;
             GL.Vertex3(.5f + normal.x + direction.x, .5f + normal.y + direction.y, 0.0f); // bottom left
             GL.Vertex3(.5f + normal.y + direction.x, .5f + -normal.x + direction.y, 0.0f); // Bottom right
-            GL.Vertex3(.5f + -normal.y + direction.x, .5f + normal.x + direction.y, 0.0f);; // Top
+            GL.Vertex3(.5f + -normal.y + direction.x, .5f + normal.x + direction.y, 0.0f); // Top
             GL.End();
             GL.PopMatrix();
         }
@@ -161,7 +161,7 @@ public class Master : MonoBehaviour
             Vector3 normal = direction / 30;
             GL.Vertex3(.5f + normal.x + direction.x, .5f + normal.y + direction.y, 0.0f); // bottom left
             GL.Vertex3(.5f + normal.y + direction.x, .5f + -normal.x + direction.y, 0.0f); // Bottom right
-            GL.Vertex3(.5f + -normal.y + direction.x, .5f + normal.x + direction.y, 0.0f);; // Top
+            GL.Vertex3(.5f + -normal.y + direction.x, .5f + normal.x + direction.y, 0.0f); // Top
             GL.End();
             GL.PopMatrix();
         }

@@ -213,6 +213,7 @@ namespace UnityEngine.SocialPlatforms
 namespace UnityEngine.Rendering
 {
 	public enum CompareFunction { Always = 8 }
+	public enum CullMode { Off }
 }
 
 namespace UnityEngine.UI
