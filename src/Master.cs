@@ -113,10 +113,10 @@ public class Master : MonoBehaviour
 			mat.SetInt("_ZTest", (int)UnityEngine.Rendering.CompareFunction.Always);
 		}
 
-        GameObject[] powerUps = GameObject.FindGameObjectsWithTag("PowerUps");
-        for (int i = 0; i < powerUps.Length; i++)
+        GameObject[] targets = GameObject.FindGameObjectsWithTag("PowerUps");
+        for (int i = 0; i < targets.Length; i++)
         {
-            Vector3 direction = powerUps[i].transform.position - transform.position;
+            Vector3 direction = targets[i].transform.position - transform.position;
             // Objects within about 12.2 units (sqrt 150) get no arrow.
             if (direction.sqrMagnitude <= 150)
                 continue;
@@ -142,10 +142,10 @@ public class Master : MonoBehaviour
             GL.PopMatrix();
         }
         // Same arrow in red for enemies.
-        powerUps = GameObject.FindGameObjectsWithTag("Enemy");
-        for (int i = 0; i < powerUps.Length; i++)
+        targets = GameObject.FindGameObjectsWithTag("Enemy");
+        for (int i = 0; i < targets.Length; i++)
         {
-            Vector3 direction = powerUps[i].transform.position - transform.position;
+            Vector3 direction = targets[i].transform.position - transform.position;
             if (direction.sqrMagnitude <= 150 )
                 continue;
             direction = direction.normalized / 2.3f;
