@@ -317,7 +317,7 @@ public class GameManager : MonoBehaviour {
 	public void NextPlane() {
 		// Clamped to indices 0..2, so the Player and UnlockGold arrays need at least three
 		// entries.
-		Master.CurPlayer = Mathf.Clamp (Master.CurPlayer = Master.CurPlayer + 1, 0, 2);
+		Master.CurPlayer = Mathf.Clamp (Master.CurPlayer + 1, 0, 2);
 				
 		
 		// Unlike PrePlane and Unlock, this check does not exempt plane 0.
@@ -339,7 +339,7 @@ public class GameManager : MonoBehaviour {
 	}
 	
 	public void PrePlane() {
-		Master.CurPlayer = Mathf.Clamp (Master.CurPlayer = Master.CurPlayer - 1, 0, 2);
+		Master.CurPlayer = Mathf.Clamp (Master.CurPlayer - 1, 0, 2);
 		
 		
 		if (PlayerPrefs.GetInt ("" + Master.CurPlayer, 0) == 0 && Master.CurPlayer!=0) {
