@@ -176,14 +176,14 @@ public class GameManager : MonoBehaviour {
 			// Both checks are independent; a score above 500 reports Sky King and Sky God
 			// together.
 			if(Master.Score > 300){
-				Social.ReportProgress("ACHIEVEMENT_SKY_KING_ID", 100.0f, (bool success) => {
+				Social.ReportProgress(GPGSIds.achievement_sky_king, 100.0f, (bool success) => {
 					if(success){
 						ShowWarning("Achievement Unlocked! Sky King ");
 					}
 				});
 			}
 			if(Master.Score > 500){
-				Social.ReportProgress("ACHIEVEMENT_SKY_GOD_ID", 100.0f, (bool success) => {
+				Social.ReportProgress(GPGSIds.achievement_sky_god, 100.0f, (bool success) => {
 					if(success){
 						ShowWarning("Achievement Unlocked! Sky God ");
 					}
