@@ -30,9 +30,11 @@ public class GameTests : IDisposable
 
 	public void Dispose () => File.Delete (prefs);
 
-	// Starts the game as a new process would, at scene 0, keeping the saved prefs.
+	// Starts the game as a new process would, at scene 0, keeping the saved prefs. The last scene
+	// is stilled first, so the frame that unloads it draws no random numbers.
 	void Start ()
 	{
+		Engine.objects.ForEach (o => o.SetActive (false));
 		Master.gGameOver = Master.gGamePaused = Master.gGameStart = false;
 		Time.timeScale = 1;
 		Time.time = 0;
@@ -261,7 +263,13 @@ public class GameTests : IDisposable
 		Master.Score = 400;
 		Engine.Run (10);
 		Assert.Equal (5, Enemies.Length);
-		Assert.Contains (Enemies, e => e.GetComponent<PlaneController> ().SpeedPerSecond == 4);
+		// Each spawn now picks either kind: shooting down the first kind frees slots until the
+		// second comes.
+		RunUntil (() => {
+			foreach (PlaneController e in Enemies.Select (e => e.GetComponent<PlaneController> ()).Where (e => e.SpeedPerSecond == 3))
+				e.TakeDamage ();
+			return Enemies.Any (e => e.GetComponent<PlaneController> ().SpeedPerSecond == 4);
+		});
 	}
 
 	[Fact]
