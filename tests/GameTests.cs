@@ -91,7 +91,7 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void J01_StartUpSignsInWithEmailAndLoadsTheGameScene ()
+	public void StartUpSignsInWithEmailAndLoadsTheGameScene ()
 	{
 		PlayGamesLocalUser user = (PlayGamesLocalUser)Social.localUser;
 		Assert.Same (PlayGamesPlatform.Instance, Social.Active);
@@ -106,7 +106,7 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void J02_MenuReadsSavedStateAndSendsGameStartOnlyWithAllStats ()
+	public void MenuReadsSavedStateAndSendsGameStartOnlyWithAllStats ()
 	{
 		Assert.DoesNotContain ("GameStart", log.ToString ());
 		PlayerPrefs.SetInt ("GOLD", 30);
@@ -127,7 +127,7 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void J03_PlaneChoiceIsClampedSavedAndSlidesTheCamera ()
+	public void PlaneChoiceIsClampedSavedAndSlidesTheCamera ()
 	{
 		gm.NextPlane ();
 		Assert.Equal (" x 20", gm.StatsText3.text);
@@ -162,7 +162,7 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void J04_UnlockTakesThePriceOnlyWithEnoughGold ()
+	public void UnlockTakesThePriceOnlyWithEnoughGold ()
 	{
 		gm.NextPlane ();
 		gm.Unlock ();
@@ -179,7 +179,7 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void J05_StartGameResetsTheRunAndSpawnsTheChosenPlane ()
+	public void StartGameResetsTheRunAndSpawnsTheChosenPlane ()
 	{
 		AdRequest.fill = false;
 		Start ();
@@ -195,7 +195,7 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void J06_PlaneFliesForwardTurnsToTheJoystickAndStopsWhenPaused ()
+	public void PlaneFliesForwardTurnsToTheJoystickAndStopsWhenPaused ()
 	{
 		GameObject plane = Play ();
 		Engine.Run (1);
@@ -211,7 +211,7 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void J07_GunsShootForwardAndBulletsHitOnlyOtherPlanes ()
+	public void GunsShootForwardAndBulletsHitOnlyOtherPlanes ()
 	{
 		GameObject plane = Play ();
 		Bullet first = Scenes.All<Bullet> ().Single ();
@@ -232,7 +232,7 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void J08_EnemiesSpawnNearTheChaseAndSelfDestruct ()
+	public void EnemiesSpawnNearTheChaseAndSelfDestruct ()
 	{
 		Play ();
 		RunUntil (() => Enemies.Length > 0);
@@ -273,7 +273,7 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void J09_PowerUpsSpawnNearAndCoinPaysOnTouch ()
+	public void PowerUpsSpawnNearAndCoinPaysOnTouch ()
 	{
 		GameObject plane = Play ();
 		Master.Count = 3;
@@ -326,7 +326,7 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void J10_ScoreCountsSecondsAndGoldIsAlwaysShown ()
+	public void ScoreCountsSecondsAndGoldIsAlwaysShown ()
 	{
 		Play ();
 		Engine.Run (3.1f);
@@ -337,7 +337,7 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void J11_GameOverReportsTheRunAndPaysTheExpo ()
+	public void GameOverReportsTheRunAndPaysTheExpo ()
 	{
 		Play ();
 		Master.Count = 3;
@@ -379,7 +379,7 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void J12_PauseToggles_EndGameEndsTheRun_GoHomeRestoresTime ()
+	public void PauseToggles_EndGameEndsTheRun_GoHomeRestoresTime ()
 	{
 		Play ();
 		gm.PauseGame ();
@@ -406,7 +406,7 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void J13_RewardedVideoCreditsFiveCoinsAndLoadsAnother ()
+	public void RewardedVideoCreditsFiveCoinsAndLoadsAnother ()
 	{
 		gm.ShowReward ();
 		Assert.Equal (5, PlayerPrefs.GetInt ("GOLD"));
@@ -436,7 +436,7 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void J14_WarningPanelEntersAndExits ()
+	public void WarningPanelEntersAndExits ()
 	{
 		gm.ShowWarning ("Hello");
 		Assert.Equal (("Hello", "Enter"), (gm.WarningText.text, gm.WarningPanel.trigger));
@@ -445,7 +445,7 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void J15_AudioToggleIsSavedAndReadBack ()
+	public void AudioToggleIsSavedAndReadBack ()
 	{
 		gm.ToggleAudio ();
 		Assert.Equal ((0f, 0), (AudioListener.volume, PlayerPrefs.GetInt ("AUDIO")));
@@ -457,7 +457,7 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void J16_ServiceScreensShowWhatTheServiceHolds ()
+	public void ServiceScreensShowWhatTheServiceHolds ()
 	{
 		Play ();
 		Master.Score = 42;
@@ -472,7 +472,7 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void J17_ArrowsPointAtFarPowerUpsAndEnemiesOnly ()
+	public void ArrowsPointAtFarPowerUpsAndEnemiesOnly ()
 	{
 		Play ();
 		RunUntil (() => Enemies.Length > 0);
@@ -492,7 +492,7 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void J18_CameraEasesBelowThePlaneAndKeepsItsDepth ()
+	public void CameraEasesBelowThePlaneAndKeepsItsDepth ()
 	{
 		GameObject plane = Play ();
 		Engine.Run (5);
@@ -503,7 +503,7 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void J19_CloudsDriftRightAndReappearNearThePlayer ()
+	public void CloudsDriftRightAndReappearNearThePlayer ()
 	{
 		AutoDecor[] clouds = Scenes.All<AutoDecor> ();
 		Assert.All (clouds, c => Assert.InRange (c.GetComponent<SpriteRenderer> ().sortingOrder, 0, 99));
@@ -517,7 +517,7 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void J20_ProgressSurvivesARestart ()
+	public void ProgressSurvivesARestart ()
 	{
 		for (int i = 0; i < 5; i++)
 			gm.ShowReward ();
